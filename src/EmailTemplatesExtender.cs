@@ -6,7 +6,8 @@ namespace Selrator.Enova.EmailTemplates.UI
 {
     public class EmailTemplatesExtender
     {
-        private readonly System.Collections.Generic.Dictionary<string, Type> properties = [];
+        private readonly System.Collections.Generic.Dictionary<string, Type> properties = AppDomain.CurrentDomain.GetAssemblies()
+            .SelectMany(a => a.GetTypes()).Where(t => t.IsSubclassOf(typeof(Row))).ToDictionary(t => t.Name);
 
         private System.Reflection.Assembly? compiledAssembly;
 

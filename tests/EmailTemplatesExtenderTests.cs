@@ -64,5 +64,32 @@ namespace Selrator.Enova.EmailTemplates.Tests
             extender.Template!.Name = "Welcome";
             Assert.False(extender.IsReadOnlyPostalData || extender.IsReadOnlyPropertyEdit);
         }
+
+        [Fact]
+        public void ChoosesDataTypeByName()
+        {
+            Add("Welcome");
+            extender.Type = "EmailTemplate";
+            Assert.Equal("EmailTemplate", extender.TypeName);
+            extender.Type = "Nothing";
+            Assert.Null(extender.Template!.DataType);
+        }
+
+        [Fact]
+        public void InsertsFieldIntoText()
+        {
+            EmailTemplate template = Add("Welcome");
+            Pick(extender.PickFieldSubject(), "Name");
+            Pick(extender.PickFieldContent(), "Subject");
+            Pick(extender.PickFieldBCC(), "");
+            Assert.Equal("{Name}", template.Subject);
+            Assert.Equal("{Subject}", template.Content);
+            Assert.Null(template.BCC);
+        }
+
+        private void Pick(object? query, string field)
+        {
+            ((QueryContextInformation)query!).Accept(new AddDatabaseFieldParams(context) { Field = field });
+        }
     }
 }
