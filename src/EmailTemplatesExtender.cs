@@ -107,7 +107,7 @@ namespace Selrator.Enova.EmailTemplates.UI
                 Template.Delete();
                 // The template is taken out of the context together with its deletion, so later
                 // lookups do not find the deleted row.
-                Context!.Remove(typeof(EmailTemplate));
+                Template = null;
                 trans.CommitUI();
             }
         }

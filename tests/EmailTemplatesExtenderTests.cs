@@ -52,7 +52,6 @@ namespace Selrator.Enova.EmailTemplates.Tests
             extender.RemoveTemplate();
             Assert.Equal(["Offer"], (string[])extender.GetListTemplateSelector());
             Assert.Null(context[typeof(EmailTemplate), false]);
-            extender.Template = null;
             Assert.True(extender.IsReadOnlyRemoveTemplate);
         }
 
