@@ -6,7 +6,7 @@ namespace Selrator.Enova.EmailTemplates.UI
 {
     public class EmailTemplatesExtender
     {
-        private readonly System.Collections.Generic.Dictionary<string, Type> properties = AppDomain.CurrentDomain.GetAssemblies()
+        private readonly System.Collections.Generic.Dictionary<string, Type> dataTypes = AppDomain.CurrentDomain.GetAssemblies()
             .SelectMany(a => a.GetTypes()).Where(t => t.IsSubclassOf(typeof(Row))).ToDictionary(t => t.Name);
 
         private System.Reflection.Assembly? compiledAssembly;
@@ -64,8 +64,8 @@ namespace Selrator.Enova.EmailTemplates.UI
 
             set
             {
-                // A name not found in properties clears the data type instead of throwing.
-                Template!.DataType = properties.ContainsKey(value) ? properties[value] : null;
+                // A name not found in dataTypes clears the data type instead of throwing.
+                Template!.DataType = dataTypes.ContainsKey(value) ? dataTypes[value] : null;
             }
         }
 
