@@ -80,8 +80,7 @@ namespace Selrator.Enova.EmailTemplates.UI
                 }
                 // Runs even after a blank value has cleared Template, so the lookup result becomes
                 // the final selection.
-                EmailTemplate? selectedTemplate = EmailTemplatesModule.GetInstance(Session!).EmailTemplates.WgName[value];
-                Template = selectedTemplate;
+                Template = EmailTemplatesModule.GetInstance(Session!).EmailTemplates.WgName[value];
             }
         }
 
@@ -128,8 +127,7 @@ namespace Selrator.Enova.EmailTemplates.UI
                     using (ITransaction trans = pars.Session!.Logout(true))
                     {
                         // Wraps the field name in braces, e.g. Name becomes {Name}.
-                        string field = $"{{{pars.Field}}}";
-                        setter(field);
+                        setter($"{{{pars.Field}}}");
                         trans.CommitUI();
                     }
                 }
