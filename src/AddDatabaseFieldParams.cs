@@ -7,7 +7,7 @@ namespace Selrator.Enova.EmailTemplates.UI
     {
         public AddDatabaseFieldParams(Context context) : base(context) { }
 
-        [ControlEdit(Soneta.Types.ControlEditKind.LookupList)]
+        [ControlEdit(ControlEditKind.LookupList)]
         [Caption("Pole")]
         public string Field { get; set; }
 

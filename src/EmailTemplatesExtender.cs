@@ -12,7 +12,7 @@ namespace Selrator.Enova.EmailTemplates.UI
         private System.Reflection.Assembly? compiledAssembly;
 
         [Context]
-        public Soneta.Business.Session? Session { get; set; }
+        public Session? Session { get; set; }
 
         [Context]
         public Context? Context { get; set; }
